@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using EnhancedUI.EnhancedScroller;
-using FantomLib;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -62,10 +61,10 @@ public class DynamicBuyItemsListPanel : MonoBehaviour, IEnhancedScrollerDelegate
             if(!GameData.Instance.IsBottleUnlocked(bottleData.bottleType) && !bottleData.isInstagram)
                 temp.Add(bottleData);
         }
-        // BottleDefault means no candidate, since every bottle on the page is unlocked or is an
+        // None means no candidate, since every bottle on the page is unlocked or is an
         // Instagram one.
         if(temp.Count == 0)
-            return EBottleType.BottleDefault;
+            return EBottleType.None;
 
         // Range with int bounds excludes the max, so rnd falls within 0..temp.Count-1.
         int rnd = UnityEngine.Random.Range(0, temp.Count);

@@ -5,7 +5,6 @@ using MonsterLove.StateMachine;
 using UnityEngine.UI;
 using UniRx;
 using DarkTonic.MasterAudio;
-using UnityEngine.SceneManagement;
 using DG.Tweening;
 
 /// <summary>

@@ -63,6 +63,8 @@ public class GdprUI : WindowUI {
 	/// ignore-warning paths.
 	/// </summary>
 	private void FinishGdpr() {
+		GameData.Instance.ConsentDialogShown = true;
+		GameData.Instance.Save();
 		GoBack();
 		if (OnConsentDialogShownEvent != null) {
 			OnConsentDialogShownEvent();

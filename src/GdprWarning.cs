@@ -10,6 +10,9 @@ public class GdprWarning : MonoBehaviour, IPointerClickHandler {
 
     private void Awake() {
         Instance = this;
+        if (!(GameData.Instance.AnalyticsConsent && GameData.Instance.AdvertisingConsent)) {
+            Show();
+        }
     }
 
     public void Show() {

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using FantomLib;
 
 public class ShopBottleVipItemView : MonoBehaviour
 {

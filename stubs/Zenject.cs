@@ -1,0 +1,8 @@
+// Stand-in for the Zenject library: the [Inject] attribute (the scene sets the marked fields itself).
+using System;
+
+namespace Zenject
+{
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    public class InjectAttribute : Attribute { }
+}
