@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics (not Unity's code), plain: rigidbodies move once a frame, box
 // colliders are axis-aligned boxes in x/y, a body is pushed back out of a solid collider the side it
 // came from, and the first frame of a contact or trigger overlap sends the messages to both objects.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -68,7 +69,8 @@ namespace UnityEngine
 			triggers.Clear();
 		}
 
-		/// <summary>One physics step: move each body, then resolve and report its overlaps.</summary>
+		/// <summary>One physics step: move each body, then resolve and report what it overlaps, so that
+		/// several contacts can begin in one frame.</summary>
 		internal static void Step()
 		{
 			var live = GameObject.all.Where(g => g.activeInHierarchy).ToList();
@@ -84,10 +86,8 @@ namespace UnityEngine
 					body.rotation = Quaternion.Euler(body.rotation.eulerAngles + body.angularVelocity * (Mathf.Rad2Deg * dt));
 				BoxCollider[] own = body.GetComponentsInChildren<BoxCollider>();
 				foreach (BoxCollider mine in own)
-					foreach (BoxCollider other in boxes)
+					foreach (BoxCollider other in boxes.Where(o => !own.Contains(o) && Overlap(mine, o)).ToList())
 					{
-						if (own.Contains(other)) continue;
-						if (mine.MaxX <= other.MinX || mine.MinX >= other.MaxX || mine.MaxY <= other.MinY || mine.MinY >= other.MaxY) continue;
 						var pair = (mine as Collider, other as Collider);
 						if (mine.isTrigger || other.isTrigger)
 						{
@@ -110,16 +110,21 @@ namespace UnityEngine
 			triggers = nowTriggers;
 		}
 
+		static bool Overlap(BoxCollider a, BoxCollider b)
+		{
+			return a.MaxX > b.MinX && a.MinX < b.MaxX && a.MaxY > b.MinY && a.MinY < b.MaxY;
+		}
+
 		/// <summary>Moves the body out the side it came from, stops its speed into the collider, and
 		/// returns the contact normal pointing at the body.</summary>
 		static Vector3 PushOut(Rigidbody body, BoxCollider mine, BoxCollider other, Vector3 previous)
 		{
 			const float eps = 1e-3f;
 			Vector3 moved = body.position - previous, pos = body.position, v = body.velocity, normal;
-			if (mine.MinY - moved.y >= other.MaxY - eps) { pos.y += other.MaxY - mine.MinY; v.y = v.y > 0 ? v.y : 0; normal = new Vector3(0, 1); }
-			else if (mine.MaxY - moved.y <= other.MinY + eps) { pos.y -= mine.MaxY - other.MinY; v.y = v.y < 0 ? v.y : 0; normal = new Vector3(0, -1); }
-			else if (mine.MinX + mine.MaxX < other.MinX + other.MaxX) { pos.x -= mine.MaxX - other.MinX; v.x = v.x < 0 ? v.x : 0; normal = new Vector3(-1, 0); }
-			else { pos.x += other.MaxX - mine.MinX; v.x = v.x > 0 ? v.x : 0; normal = new Vector3(1, 0); }
+			if (mine.MinY - moved.y >= other.MaxY - eps) { pos.y += Math.Max(0, other.MaxY - mine.MinY); v.y = v.y > 0 ? v.y : 0; normal = new Vector3(0, 1); }
+			else if (mine.MaxY - moved.y <= other.MinY + eps) { pos.y -= Math.Max(0, mine.MaxY - other.MinY); v.y = v.y < 0 ? v.y : 0; normal = new Vector3(0, -1); }
+			else if (mine.MinX + mine.MaxX < other.MinX + other.MaxX) { pos.x -= Math.Max(0, mine.MaxX - other.MinX); v.x = v.x < 0 ? v.x : 0; normal = new Vector3(-1, 0); }
+			else { pos.x += Math.Max(0, other.MaxX - mine.MinX); v.x = v.x > 0 ? v.x : 0; normal = new Vector3(1, 0); }
 			body.position = pos;
 			body.velocity = v;
 			return normal;
