@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -7,13 +6,6 @@ using Xunit;
 /// <summary>One test a job, played through the scene as a player would.</summary>
 public class Jobs : Play
 {
-	const float Pitch = 2.32f;
-
-	static int Count(string text, string part)
-	{
-		return Regex.Matches(text, Regex.Escape(part)).Count;
-	}
-
 	[Fact]
 	public void BootShowsTheMainMenu()
 	{

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,6 +13,9 @@ using Xunit;
 /// </summary>
 public abstract class Play : IDisposable
 {
+	/// <summary>The tables' pitch in the scene: one kick's reach.</summary>
+	protected const float Pitch = 2.32f;
+
 	readonly TextWriter console = Console.Out;
 	readonly StringWriter output = new StringWriter();
 
@@ -27,6 +31,11 @@ public abstract class Play : IDisposable
 	}
 
 	protected string Output { get { return output.ToString(); } }
+
+	protected static int Count(string text, string part)
+	{
+		return Regex.Matches(text, Regex.Escape(part)).Count;
+	}
 
 	/// <summary>An earlier session's save, made through GameData itself.</summary>
 	protected static void Saved(Action<GameData> change)

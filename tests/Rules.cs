@@ -140,10 +140,10 @@ public class Rules : Play
 		Assert.True(airTurn > groundTurn * 1.3f, airTurn + " after " + groundTurn);
 		EngineHost.Run(2f);
 		Assert.True(Shown("Header"));
-		int jumps = Output.Split("[Sound] bottle_jump").Length;
+		int jumps = Count(Output, "[Sound] bottle_jump");
 		Bottle.Kick();
 		EngineHost.Press(KeyCode.Space);
-		Assert.Equal(jumps, Output.Split("[Sound] bottle_jump").Length);
+		Assert.Equal(jumps, Count(Output, "[Sound] bottle_jump"));
 	}
 
 	[Fact]
@@ -152,11 +152,11 @@ public class Rules : Play
 		Saved(data => data.CurrentLevel = 1);
 		Launch();
 		var twin = new GameObject("Twin", typeof(BoxCollider));
-		twin.transform.position = new Vector3(1.5f + 2.32f, 0.5f);
+		twin.transform.position = new Vector3(1.5f + Pitch, 0.5f);
 		Tap("TapToPlay");
 		Settle();
 		Assert.Equal(1, Bottle.TotalLanded);
-		Assert.Equal(1f + 2.32f, Bottle.transform.position.x, 1);
+		Assert.Equal(1f + Pitch, Bottle.transform.position.x, 1);
 	}
 
 	[Fact]
