@@ -48,13 +48,12 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point, normal;
+		public Vector3 normal;
 	}
 
 	public class Collision
 	{
 		public GameObject gameObject { get; internal set; }
-		public Collider collider { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; }
 	}
 
@@ -102,8 +101,8 @@ namespace UnityEngine
 						Vector3 normal = PushOut(body, mine, other, previous);
 						nowContacts.Add(pair);
 						if (contacts.Contains(pair)) continue;
-						mine.SendMessage("OnCollisionEnter", new Collision { gameObject = other.gameObject, collider = other, contacts = new[] { new ContactPoint { point = body.position, normal = normal } } });
-						other.SendMessage("OnCollisionEnter", new Collision { gameObject = mine.gameObject, collider = mine, contacts = new[] { new ContactPoint { point = body.position, normal = -normal } } });
+						mine.SendMessage("OnCollisionEnter", new Collision { gameObject = other.gameObject, contacts = new[] { new ContactPoint { normal = normal } } });
+						other.SendMessage("OnCollisionEnter", new Collision { gameObject = mine.gameObject, contacts = new[] { new ContactPoint { normal = -normal } } });
 					}
 			}
 			contacts = nowContacts;

@@ -234,7 +234,6 @@ namespace UnityEngine
 		internal readonly List<Transform> children = new List<Transform>();
 
 		public Vector3 localPosition { get { return localPosition_; } set { localPosition_ = value; } }
-		public Quaternion localRotation { get { return localRotation_; } set { localRotation_ = value; } }
 		public Vector3 localScale { get { return localScale_; } set { localScale_ = value; } }
 		public Vector3 position
 		{
@@ -246,10 +245,8 @@ namespace UnityEngine
 			get { return parent_ == null ? localRotation_ : parent_.rotation * localRotation_; }
 			set { localRotation_ = parent_ == null ? value : Quaternion.Euler(value.eulerAngles - parent_.rotation.eulerAngles); }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 
 		public Transform parent { get { return parent_; } set { SetParent(value, true); } }
-		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
