@@ -49,7 +49,7 @@ public static class EngineHost
 
 	static void Send(string message)
 	{
-		foreach (MonoBehaviour mb in GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
+		foreach (MonoBehaviour mb in Objects.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList())
 		{
 			if (!mb.isActiveAndEnabled) continue;
 			if (message == "Start")
@@ -112,7 +112,7 @@ public static class EngineHost
 	/// <summary>Swipes the visible scroller to that page (0 first).</summary>
 	public static bool Scroll(int page)
 	{
-		EnhancedScroller scroller = GameObject.all.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<EnhancedScroller>()).LastOrDefault(s => s != null);
+		EnhancedScroller scroller = Objects.Select(g => g.GetComponent<EnhancedScroller>()).LastOrDefault(s => s != null);
 		if (scroller == null) return false;
 		scroller.JumpToDataIndex(page);
 		return true;
