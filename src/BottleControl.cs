@@ -243,7 +243,7 @@ public class BottleControl : MonoBehaviour {
 	private int lastCollideFrame = 0;
 
 	void OnCollisionEnter(Collision c) {
-		if ((c.gameObject.layer & LayerMask.NameToLayer("Ground")) > 0) {
+		if (c.gameObject.layer == LayerMask.NameToLayer("Ground")) {
 			HapticFeedback.DoHaptic(HapticFeedback.HapticForce.Heavy);
 			fsm.ChangeState(State.Died);	
 		}

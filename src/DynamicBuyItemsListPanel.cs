@@ -162,9 +162,9 @@ public class DynamicBuyItemsListPanel : MonoBehaviour, IEnhancedScrollerDelegate
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
 
-        scroller.JumpToDataIndex(3, 0.5f, 0.5f);
-        currentCellIndsex = 2;
-        // Index 2 lights the third page dot here.
+        scroller.JumpToDataIndex(curItemsData.Count - 1, 0.5f, 0.5f);
+        currentCellIndsex = curItemsData.Count - 1;
+        // The last built page's dot is lit.
         UpdatePageDots();
         UpdateTitle(EBottleGroupType.Premium);
 

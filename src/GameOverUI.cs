@@ -55,11 +55,12 @@ public class GameOverUI : WindowUI, IPointerClickHandler {
  			activity.Call("closenativeInterstitial");
              }
 			print("CloseAndProceedToMainMenu===========================================");
-            Hide();
 		}
-		catch
+		catch (System.Exception e)
 		{
+			Debug.LogError(e);
 		}
+		Hide();
 	}
 
 	protected override void OnShowBegin() {

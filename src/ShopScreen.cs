@@ -95,8 +95,8 @@ public class ShopScreen : WindowUI
 
     protected override void OnShowBegin()
     {
-        // Any exception while filling the window is swallowed, so a failing step leaves the later
-        // steps unrun without stopping Show.
+        // An exception while filling the window is logged, and leaves the later steps unrun without
+        // stopping Show.
         try
         {
             print("shop_OnShowBegin========================");
@@ -106,7 +106,10 @@ public class ShopScreen : WindowUI
             UpdateCurrentBottleModel();
             giftAdsButton.gameObject.SetActive(dynamicBuyItemsListPanel.currentBottleGroupType == EBottleGroupType.ForCurrency && AdsController.Instance.IsRewardedLoaded);
         }
-        catch { }
+        catch (System.Exception e)
+        {
+            Debug.LogError(e);
+        }
     }
 
 

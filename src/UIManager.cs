@@ -246,9 +246,8 @@ public class UIManager : MonoBehaviour
                     }
                 }
                 Instance.TopScreen.Hide();
-                // Remove takes out the first occurrence of this object, which may not be the top
-                // when the same screen appears twice.
-                Instance.screenStack.Remove(Instance.TopScreen);
+                // The top slot itself is removed, even when the same screen also sits lower down.
+                Instance.screenStack.RemoveAt(Instance.screenStack.Count - 1);
             }
             // After popping, the new top is shown again; with an empty stack nothing shows.
             if (Instance.TopScreen != null)

@@ -93,6 +93,7 @@ public class ShopBottleItemView : MonoBehaviour, IPointerClickHandler
 		{
 			GameObject.Destroy(modelObj);
 			modelObj = null;
+			GameObject.Destroy(modelMat);
 			modelMat = null;
 		}
 

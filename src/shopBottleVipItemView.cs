@@ -56,6 +56,7 @@ public class ShopBottleVipItemView : MonoBehaviour
         {
             Destroy(modelObj);
             modelObj = null;
+            Destroy(modelMat);
             modelMat = null;
         }
 
@@ -88,6 +89,10 @@ public class ShopBottleVipItemView : MonoBehaviour
 
     private void SetIsBlockedBottle(bool isBlocked)
     {
+        // No bottle data means no model, so there is nothing to colour.
+        if (modelMat == null)
+            return;
+
         if(isBlocked)
         {
             // Black marks a blocked bottle; this changes only the instance material fetched in

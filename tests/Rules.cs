@@ -123,6 +123,12 @@ public class Rules : Play
 		UIManager.HideAllScreens();
 		Assert.Null(UIManager.Instance.TopScreen);
 		Assert.False(Shown("TapToPlay"));
+		UIManager.ShowScreen(EScreenType.MainMenuScreen);
+		UIManager.ShowScreen(EScreenType.ShopScreen);
+		UIManager.ShowScreen(EScreenType.MainMenuScreen);
+		UIManager.GoBack();
+		Assert.Equal(EScreenType.ShopScreen, UIManager.Instance.TopScreen.ScreenType);
+		Assert.False(Shown("TapToPlay"));
 	}
 
 	[Fact]
@@ -160,6 +166,18 @@ public class Rules : Play
 	}
 
 	[Fact]
+	public void OnlyTheGroundLayerIsACrash()
+	{
+		Launch();
+		foreach (GameObject table in EngineHost.Objects.Where(g => g.name.StartsWith("Table")))
+			table.layer = LayerMask.NameToLayer("Platform");
+		Tap("TapToPlay");
+		Settle();
+		Assert.Equal(1, Bottle.TotalLanded);
+		Assert.False(Shown("Header"));
+	}
+
+	[Fact]
 	public void FallingBelowTheFloorIsACrash()
 	{
 		Launch();
@@ -193,6 +211,22 @@ public class Rules : Play
 		Assert.Equal(1000, GameData.Instance.Gems);
 		EngineHost.Scroll(1);
 		Assert.True(EngineHost.Find("UnlockRandom").GetComponent<Button>().interactable);
+	}
+
+	[Fact]
+	public void AShopOpenedForVipStaysOnItsPages()
+	{
+		Saved(data => {
+			data.IsNeedShowShopVip = true;
+			data.AddGems(900);
+		});
+		Launch();
+		Tap("Shop");
+		EngineHost.Run(0.1f);
+		Tap("GiftAds");
+		Assert.Equal("1000", Text("Gems"));
+		Assert.False(Shown("GiftAds"));
+		Assert.DoesNotContain("ERROR", Output);
 	}
 
 	[Fact]
