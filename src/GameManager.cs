@@ -116,17 +116,17 @@ public class GameManager : MonoBehaviour {
 	void Start () {
 		print("GameManger_Start=============================================================");
 		fsm.ChangeState(State.MainMenu);
-		Transform[] ts2 = this.GetComponentsInChildren<Transform>(); 
-		for(int i=0;i<ts2.Length;i++){   
-			Debug.Log("GameManager=主页="+ts2[i].name+"=i="+i);
-			if(ts2[i].name ==  "Title"){
-				Debug.Log(ts2[i].GetComponent<Text>().text);
+		Transform[] transforms = this.GetComponentsInChildren<Transform>(); 
+		for(int i=0;i<transforms.Length;i++){   
+			Debug.Log("GameManager=主页="+transforms[i].name+"=i="+i);
+			if(transforms[i].name ==  "Title"){
+				Debug.Log(transforms[i].GetComponent<Text>().text);
 			}
-			if(ts2[i].name ==  "Text"){
-				Debug.Log(ts2[i].GetComponent<Text>().text);
+			if(transforms[i].name ==  "Text"){
+				Debug.Log(transforms[i].GetComponent<Text>().text);
 			}
-			if(ts2[i].name ==  "text"){
-				Debug.Log(ts2[i].GetComponent<Text>().text);
+			if(transforms[i].name ==  "text"){
+				Debug.Log(transforms[i].GetComponent<Text>().text);
 			}
 		} 
 	}

@@ -124,30 +124,30 @@ public class GameOverUI : WindowUI, IPointerClickHandler {
 		Debug.Log("游戏结22222222222222222束游戏结束游戏结束游戏结束");
 		base.Start();
 		btnReward.transform.SetSiblingIndex(8);
-		Transform[] transforms1 = btnReward.transform.GetComponentsInChildren<Transform>();
-		for (int i = 0; i < transforms1.Length; i++)
+		Transform[] transforms = btnReward.transform.GetComponentsInChildren<Transform>();
+		for (int i = 0; i < transforms.Length; i++)
 		{
-			Debug.Log("游戏结束界面="+transforms1[i].name+"=i="+i);
-			if (transforms1[i].name=="Title")
+			Debug.Log("游戏结束界面="+transforms[i].name+"=i="+i);
+			if (transforms[i].name=="Title")
 			{
 
-				Debug.Log(transforms1[i].GetComponent<Text>().text);
+				Debug.Log(transforms[i].GetComponent<Text>().text);
 			}
-			if (transforms1[i].name=="Text")
+			if (transforms[i].name=="Text")
 			{
 
-				Debug.Log(transforms1[i].GetComponent<Text>().text);
-
-			}
-			if (transforms1[i].name=="text")
-			{
-
-				Debug.Log(transforms1[i].GetComponent<Text>().text);
+				Debug.Log(transforms[i].GetComponent<Text>().text);
 
 			}
-			if (transforms1[i].name=="BtnShape (1)")
+			if (transforms[i].name=="text")
 			{
-                transforms1[i].localScale = new Vector3(1.2f,1.2f,0);
+
+				Debug.Log(transforms[i].GetComponent<Text>().text);
+
+			}
+			if (transforms[i].name=="BtnShape (1)")
+			{
+                transforms[i].localScale = new Vector3(1.2f,1.2f,0);
 			}
 		}
 	}

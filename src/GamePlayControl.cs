@@ -66,22 +66,22 @@ public class GamePlayControl : MonoBehaviour
         bottle.BottleStatusAsObservable().Subscribe(BottleStatusUpdate);
 
 
-        Transform[] ts2 = GamePlayControl.Instance.transform.GetComponentsInChildren<Transform>();
+        Transform[] transforms = GamePlayControl.Instance.transform.GetComponentsInChildren<Transform>();
 
-        for (int i = 0; i < ts2.Length; i++)
+        for (int i = 0; i < transforms.Length; i++)
         {
-            Debug.Log("游戏控制窗口=" + ts2[i].name + "=i=" + i);
-            if (ts2[i].name == "Title")
+            Debug.Log("游戏控制窗口=" + transforms[i].name + "=i=" + i);
+            if (transforms[i].name == "Title")
             {
-                Debug.Log(ts2[i].GetComponent<UnityEngine.UI.Text>().text);
+                Debug.Log(transforms[i].GetComponent<UnityEngine.UI.Text>().text);
             }
-            if (ts2[i].name == "Text")
+            if (transforms[i].name == "Text")
             {
-                Debug.Log(ts2[i].GetComponent<UnityEngine.UI.Text>().text);
+                Debug.Log(transforms[i].GetComponent<UnityEngine.UI.Text>().text);
             }
-            if (ts2[i].name == "text")
+            if (transforms[i].name == "text")
             {
-                Debug.Log(ts2[i].GetComponent<UnityEngine.UI.Text>().text);
+                Debug.Log(transforms[i].GetComponent<UnityEngine.UI.Text>().text);
             }
         }
     }

@@ -46,25 +46,25 @@ public class GamePlayUI : WindowUI {
 		base.Start();
 		// Nodes named Title, Text or text must carry a Text component, or GetComponent returns
 		// null and the log line throws.
-		Transform[] transforms1 = transform.GetComponentsInChildren<Transform>();
-		for (int i = 0; i < transforms1.Length; i++)
+		Transform[] transforms = transform.GetComponentsInChildren<Transform>();
+		for (int i = 0; i < transforms.Length; i++)
 		{
-			Debug.Log("游戏界面UI="+transforms1[i].name+"=i="+i);
-			if (transforms1[i].name=="Title")
+			Debug.Log("游戏界面UI="+transforms[i].name+"=i="+i);
+			if (transforms[i].name=="Title")
 			{
 
-				Debug.Log(transforms1[i].GetComponent<Text>().text);
+				Debug.Log(transforms[i].GetComponent<Text>().text);
 			}
-			if (transforms1[i].name=="Text")
+			if (transforms[i].name=="Text")
 			{
 
-				Debug.Log(transforms1[i].GetComponent<Text>().text);
+				Debug.Log(transforms[i].GetComponent<Text>().text);
 
 			}
-			if (transforms1[i].name=="text")
+			if (transforms[i].name=="text")
 			{
 
-				Debug.Log(transforms1[i].GetComponent<Text>().text);
+				Debug.Log(transforms[i].GetComponent<Text>().text);
 
 			}
 		}

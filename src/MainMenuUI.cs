@@ -50,25 +50,25 @@ public class MainMenuUI : WindowUI {
 		GameData.Instance.OnDisableAds += OnDisableAds;
 		GameData.Instance.OnChangeVip += OnChangeVip;
 
-			Transform[] transforms1 = transform.GetComponentsInChildren<Transform>();
-		for (int i = 0; i < transforms1.Length; i++)
+			Transform[] transforms = transform.GetComponentsInChildren<Transform>();
+		for (int i = 0; i < transforms.Length; i++)
 		{
-			Debug.Log("MainMenuUI=主页="+transforms1[i].name+"=i="+i);
-			if (transforms1[i].name=="Title")
+			Debug.Log("MainMenuUI=主页="+transforms[i].name+"=i="+i);
+			if (transforms[i].name=="Title")
 			{
 
-				Debug.Log(transforms1[i].GetComponent<Text>().text);
+				Debug.Log(transforms[i].GetComponent<Text>().text);
 			}
-			if (transforms1[i].name=="Text")
+			if (transforms[i].name=="Text")
 			{
 
-				Debug.Log(transforms1[i].GetComponent<Text>().text);
+				Debug.Log(transforms[i].GetComponent<Text>().text);
 
 			}
-			if (transforms1[i].name=="text")
+			if (transforms[i].name=="text")
 			{
 
-				Debug.Log(transforms1[i].GetComponent<Text>().text);
+				Debug.Log(transforms[i].GetComponent<Text>().text);
 
 			}
 		}

@@ -253,35 +253,35 @@ public class ShopScreen : WindowUI
     public void change()
     {
         Debug.Log("商店start=" + "");
-        Transform[] kk = GetComponentsInChildren<Transform>();
-        for (int a = 0; a < kk.Length; a++)
+        Transform[] transforms = GetComponentsInChildren<Transform>();
+        for (int i = 0; i < transforms.Length; i++)
         {
-            Debug.Log("商店主页=" + kk[a].name + "=i=" + a);
-            if (kk[a].name == "Title")
+            Debug.Log("商店主页=" + transforms[i].name + "=i=" + i);
+            if (transforms[i].name == "Title")
             {
-                Debug.Log(kk[a].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
             }
-            if (kk[a].name == "Text")
+            if (transforms[i].name == "Text")
             {
 
-                Debug.Log(kk[a].GetComponent<Text>().text);
-                if (kk[a].name == "BOTTLES")
+                Debug.Log(transforms[i].GetComponent<Text>().text);
+                if (transforms[i].name == "BOTTLES")
                 {
-                    kk[a].GetComponent<Text>().text = "BOTTLES";
+                    transforms[i].GetComponent<Text>().text = "BOTTLES";
                 }
-                if (kk[a].name.StartsWith("RANDOM"))
+                if (transforms[i].name.StartsWith("RANDOM"))
                 {
-                    kk[a].GetComponent<Text>().text = "RANDOM";
+                    transforms[i].GetComponent<Text>().text = "RANDOM";
                 }
             }
-            if (kk[a].name == "text")
+            if (transforms[i].name == "text")
             {
-                Debug.Log(kk[a].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
             }
 
-            if (kk[4].name == "RANDOM UNLOCK")
+            if (transforms[4].name == "RANDOM UNLOCK")
             {
-                Debug.Log(kk[a].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
             }
 
 

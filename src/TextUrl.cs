@@ -26,25 +26,25 @@ public class TextUrl : MonoBehaviour, IPointerClickHandler
     {
         // GetComponentsInChildren includes this object itself, so index 0 is always this
         // transform.
-        Transform[] transforms1 = transform.GetComponentsInChildren<Transform>();
-        for (int i = 0; i < transforms1.Length; i++)
+        Transform[] transforms = transform.GetComponentsInChildren<Transform>();
+        for (int i = 0; i < transforms.Length; i++)
         {
-            Debug.Log("文本链接=" + transforms1[i].name + "=i=" + i);
-            if (transforms1[i].name == "Title")
+            Debug.Log("文本链接=" + transforms[i].name + "=i=" + i);
+            if (transforms[i].name == "Title")
             {
 
-                Debug.Log(transforms1[i].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
             }
-            if (transforms1[i].name == "Text")
+            if (transforms[i].name == "Text")
             {
 
-                Debug.Log(transforms1[i].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
 
             }
-            if (transforms1[i].name == "text")
+            if (transforms[i].name == "text")
             {
 
-                Debug.Log(transforms1[i].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
 
             }
            

@@ -135,12 +135,12 @@ public class UIManager : MonoBehaviour
         {
             if (Instance.waitingScreen == null)
             {
-                ScreenData test = Instance.screensSettings.screensPrefabs.Find(x => { return x.screenType == EScreenType.WaitingScreen; });
-                if (test != null && test.screenPrefab != null)
+                ScreenData screenData = Instance.screensSettings.screensPrefabs.Find(x => { return x.screenType == EScreenType.WaitingScreen; });
+                if (screenData != null && screenData.screenPrefab != null)
                 {
                     // The waiting screen sits under its own root, outside the stack, so showing it
                     // does not hide the current screen.
-                    WindowUI newScreen = UnityEngine.Object.Instantiate(test.screenPrefab, Instance.waitingRoot.transform, false).GetComponent<WindowUI>();
+                    WindowUI newScreen = UnityEngine.Object.Instantiate(screenData.screenPrefab, Instance.waitingRoot.transform, false).GetComponent<WindowUI>();
                     newScreen.transform.SetParent(Instance.waitingRoot.transform);
                     Instance.waitingScreen = newScreen;
                 }
@@ -188,17 +188,17 @@ public class UIManager : MonoBehaviour
                 Instance.screenStack.Add(findScreen);
                 findScreen.Show();
 
-                Transform[] hh = findScreen.transform.GetComponentsInChildren<Transform>();
-                for (int i = 0; i < hh.Length; i++)
+                Transform[] transforms = findScreen.transform.GetComponentsInChildren<Transform>();
+                for (int i = 0; i < transforms.Length; i++)
                 {
-                    Debug.Log("展示窗口=" + hh[i].name + "=i=" + i);
-                    if (hh[i].name == "Title")
+                    Debug.Log("展示窗口=" + transforms[i].name + "=i=" + i);
+                    if (transforms[i].name == "Title")
                     {
-                        Debug.Log(hh[i].GetComponent<Text>().text);
+                        Debug.Log(transforms[i].GetComponent<Text>().text);
                     }
-                    if (hh[i].name == "Text")
+                    if (transforms[i].name == "Text")
                     {
-                        Debug.Log(hh[i].GetComponent<Text>().text);
+                        Debug.Log(transforms[i].GetComponent<Text>().text);
                     }
                 }
                 return findScreen;
@@ -228,21 +228,21 @@ public class UIManager : MonoBehaviour
         {
             if (Instance.TopScreen != null)
             {
-                Transform[] hh = Instance.TopScreen.transform.GetComponentsInChildren<Transform>();
-                for (int i = 0; i < hh.Length; i++)
+                Transform[] transforms = Instance.TopScreen.transform.GetComponentsInChildren<Transform>();
+                for (int i = 0; i < transforms.Length; i++)
                 {
-                    Debug.Log("返回主界面=" + hh[i].name + "=i=" + i);
-                    if (hh[i].name == "Title")
+                    Debug.Log("返回主界面=" + transforms[i].name + "=i=" + i);
+                    if (transforms[i].name == "Title")
                     {
-                        Debug.Log(hh[i].GetComponent<Text>().text);
+                        Debug.Log(transforms[i].GetComponent<Text>().text);
                     }
-                    if (hh[i].name == "Text")
+                    if (transforms[i].name == "Text")
                     {
-                        Debug.Log(hh[i].GetComponent<Text>().text);
+                        Debug.Log(transforms[i].GetComponent<Text>().text);
                     }
-                    if (hh[i].name == "text")
+                    if (transforms[i].name == "text")
                     {
-                        Debug.Log(hh[i].GetComponent<Text>().text);
+                        Debug.Log(transforms[i].GetComponent<Text>().text);
                     }
                 }
                 Instance.TopScreen.Hide();
@@ -383,10 +383,10 @@ public class UIManager : MonoBehaviour
     {
         if (!instantiatedScreens.ContainsKey(screenType))
         {
-            ScreenData test = screensSettings.screensPrefabs.Find(x => { return x.screenType == screenType; });
-            if (test != null && test.screenPrefab != null)
+            ScreenData screenData = screensSettings.screensPrefabs.Find(x => { return x.screenType == screenType; });
+            if (screenData != null && screenData.screenPrefab != null)
             {
-                WindowUI newScreen = GameObject.Instantiate(test.screenPrefab, screensRoot.transform, false).GetComponent<WindowUI>();
+                WindowUI newScreen = GameObject.Instantiate(screenData.screenPrefab, screensRoot.transform, false).GetComponent<WindowUI>();
                 newScreen.transform.SetParent(screensRoot.transform);
 
                 // Cached only when the prefab exists; a missing entry returns null and is looked

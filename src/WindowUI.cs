@@ -57,36 +57,36 @@ public class WindowUI : MonoBehaviour
     protected virtual void Start()
     {
         OnStart();
-        Transform[] hh = this.transform.GetComponentsInChildren<Transform>();
-        for (int i = 0; i < hh.Length; i++)
+        Transform[] transforms = this.transform.GetComponentsInChildren<Transform>();
+        for (int i = 0; i < transforms.Length; i++)
         {
-            Debug.Log("窗口主页=" + hh[i].name + "=i=" + i);
-            if (hh[i].name == "Title")
+            Debug.Log("窗口主页=" + transforms[i].name + "=i=" + i);
+            if (transforms[i].name == "Title")
             {
-                Debug.Log(hh[i].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
             }
-            if (hh[i].name == "Text")
+            if (transforms[i].name == "Text")
             {
-                Debug.Log(hh[i].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
 
-                if (hh[i].GetComponent<Text>().text.StartsWith("NO"))
+                if (transforms[i].GetComponent<Text>().text.StartsWith("NO"))
                 {
-                    hh[i].GetComponent<Text>().text = "否";
+                    transforms[i].GetComponent<Text>().text = "否";
                 }
             }
-            if (hh[i].name == "text")
+            if (transforms[i].name == "text")
             {
-                Debug.Log(hh[i].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
             }
-            if (hh[i].name == "SecondChanceText")
+            if (transforms[i].name == "SecondChanceText")
             {
-                Debug.Log(hh[i].GetComponent<Text>().text);
+                Debug.Log(transforms[i].GetComponent<Text>().text);
 
-                hh[i].GetComponent<Text>().text = "继续";
+                transforms[i].GetComponent<Text>().text = "继续";
             }
-            if (hh[i].name == "GameOverUI(Clone)12")
+            if (transforms[i].name == "GameOverUI(Clone)12")
             {
-                hh[i].gameObject.SetActive(false);
+                transforms[i].gameObject.SetActive(false);
             }
 
         }
