@@ -188,7 +188,6 @@ public class BottleControl : MonoBehaviour {
 						stabilizeArmed = true;
 					}
 						
-					float nextAngle = currentBodyAngle + body.angularVelocity.z * Time.deltaTime;
 					if (stabilizeArmed && currentBodyAngle < tmpAngle) {
 						body.angularVelocity = Vector3.zero;
 					}
@@ -413,7 +412,7 @@ public class BottleControl : MonoBehaviour {
 			foreach (Transform t in modelRoot) {
 				Destroy (t.gameObject);
 			}
-			var g = Instantiate(bottle.bottlePrefab, modelRoot);
+			Instantiate(bottle.bottlePrefab, modelRoot);
 		}
 	}
 }

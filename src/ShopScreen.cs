@@ -76,7 +76,7 @@ public class ShopScreen : WindowUI
     private void CheckUnlockRandomButtonState()
     {
         print("shop_ CheckUnlockRandomButtonState========================");
-        if(GameData.Instance.Gems >= 1000 && dynamicBuyItemsListPanel.CanGetRandomBottleForUnlock())
+        if(GameData.Instance.Gems >= Constants.SHP_MONEY_FOR_RANDOM_UNLOCK && dynamicBuyItemsListPanel.CanGetRandomBottleForUnlock())
         {
             unlockRandomButton.interactable = true;
             unlockRandomButtonDisable.SetActive(false);
@@ -137,7 +137,7 @@ public class ShopScreen : WindowUI
         if(randomBottleType != EBottleType.None)
         {
             GameData.Instance.SetIsUnlockedBottle(randomBottleType, true);
-            GameData.Instance.DeductGems(1000);
+            GameData.Instance.DeductGems(Constants.SHP_MONEY_FOR_RANDOM_UNLOCK);
             GameData.Instance.Save();
             dynamicBuyItemsListPanel.UpdateBottle(randomBottleType);
         }

@@ -123,7 +123,7 @@ public class UIManager : MonoBehaviour
                 .Subscribe(OnGamePlayStateChange);
             Debug.LogFormat(Screen.currentResolution.ToString());
             Debug.LogFormat(Screen.width.ToString() + "   " + Screen.height.ToString());
-            currentAspectRatio = (float)Screen.height / (float)Screen.width;
+            currentAspectRatio = (float)Screen.height / Screen.width;
 
 
         }
