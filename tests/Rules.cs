@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The rules, branches and error paths the jobs rest on, through the scene's own objects.</summary>
+/// <summary>The rules, branches and error paths the features rest on, through the scene's own objects.</summary>
 public class Rules : Play
 {
 	static GameManager Manager { get { return GameManager.Instance; } }

@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One test a job, played through the scene as a player would.</summary>
-public class Jobs : Play
+/// <summary>One test a feature of the game, played through the scene as a player would.</summary>
+public class Features : Play
 {
 	[Fact]
 	public void BootShowsTheMainMenu()
